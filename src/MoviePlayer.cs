@@ -1,0 +1,5 @@
+using UnityEngine;
+
+[RequireComponent (typeof (AudioSource))]
+public class MoviePlayer : MonoBehaviour {
+}
