@@ -150,7 +150,7 @@ public class ControllerCard : MonoBehaviour {
     protected bool _AdvancePlayMoveSate(){
         bool returnValue = m_isPlayMovedToWait;
 
-        if(m_lastPhase != MoveObject.MOVE_PHASES.Idle && m_moveObject.CurrentPhase == MoveObject.MOVE_PHASES.Idle){
+        if(m_lastPhase != MoveObject.MOVE_PHASES.Wait && m_moveObject.CurrentPhase == MoveObject.MOVE_PHASES.Wait){
             returnValue = true;
         }
         m_lastPhase = m_moveObject.CurrentPhase;

@@ -322,6 +322,8 @@ public class GameManager : MonoBehaviour
 	}
 
 	void _LockMouse(){
+		Cursor.lockState = CursorLockMode.Locked;
+		Cursor.visible = false;
 	}
 
 	void _UpdateUI(){
