@@ -199,7 +199,7 @@ namespace UnityEngine
         public static float Clamp(float v, float min, float max) { return v < min ? min : v > max ? max : v; }
         public static float Clamp01(float v) { return Clamp(v, 0, 1); }
         public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
-        internal static string F1(float f) { return f.ToString("F1", System.Globalization.CultureInfo.InvariantCulture); }
+        internal static string F1(float f) { return ((float)Math.Round(f, 1) + 0f).ToString("F1", System.Globalization.CultureInfo.InvariantCulture); }
     }
 
     public static class Random
