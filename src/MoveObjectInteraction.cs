@@ -90,8 +90,8 @@ public class MoveObjectInteraction : MonoBehaviour
 		// if the interaction has changed
 		if(m_lastInteractionResult != isPositive)
 		{
-			// Under either result setting, a positive test plays toward the offset and a negative
-			// one plays back from it, each call restarting the move.
+			// Under ToOffset a positive test plays toward the offset and a negative one plays back;
+			// FromOffset runs the other way. Each call restarts the move.
 			switch(m_interactionResult)
 			{
 			case INTERACTION_RESULT.ToOffset:
@@ -105,7 +105,7 @@ public class MoveObjectInteraction : MonoBehaviour
 				}
 				break;
 			case INTERACTION_RESULT.FromOffset:
-				if(!isPositive)
+				if(isPositive)
 				{
 					m_moveObject.PlayMove(MoveObject.PLAY_MOVE_DIRECTION.FromOffset);
 				}

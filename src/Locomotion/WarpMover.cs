@@ -240,7 +240,7 @@ namespace Locomotion
             // Activating New Warp Point
             if (m_currentWarpPointInt != checkingWarpPointInt)
             {
-                if (m_currentWarpPointInt > 0)
+                if (m_currentWarpPointInt >= 0)
                 {
                     Debug.Log(m_currentWarpPointInt + ") " + m_warpManager.GetWarpPoint(m_currentWarpPointInt).name + " vs." + checkingWarpPointInt + ") " + m_warpManager.GetWarpPoint(m_currentWarpPointInt).name);
                     var oldWarpPoint = m_warpManager.GetWarpPoint(m_currentWarpPointInt);
