@@ -31,3 +31,199 @@ public class WarpMoverTests
         Assert.Equal(1f, Sim.Obj("Welcome").transform.position.y, 2);
     }
 }
+
+public class MoveObjectTests
+{
+    static MoveObject Mover(MoveObject.LOOP_TYPES loop, Action<MoveObject> setup = null)
+    {
+        Engine.Reset();
+        MoveObject move = null;
+        Engine.RegisterScene("Movers", () =>
+        {
+            move = new GameObject("Mover").AddComponent<MoveObject>();
+            move.LoopType = loop;
+            setup?.Invoke(move);
+        });
+        UnityEngine.SceneManagement.SceneManager.LoadScene("Movers", UnityEngine.SceneManagement.LoadSceneMode.Single);
+        return move;
+    }
+
+    static float After(MoveObject move, float seconds)
+    {
+        Host.Frames((int)Math.Round(seconds / Host.FrameTime));
+        return move.transform.localPosition.y;
+    }
+
+    [Fact]
+    public void OneWayLoopTypesStopOrRestartAfterTheRunToTheOffset()
+    {
+        MoveObject once = Mover(MoveObject.LOOP_TYPES.Once);
+        Assert.InRange(After(once, 0.5f), 0.45f, 0.55f);
+        Assert.InRange(After(once, 0.7f), 0.95f, 1f);
+        Assert.False(once.IsMoving);
+        Assert.Equal(MoveObject.MOVE_PHASES.Wait, once.CurrentPhase);
+
+        MoveObject loop = Mover(MoveObject.LOOP_TYPES.LoopOneWay);
+        Assert.InRange(After(loop, 1.5f), 0.45f, 0.55f);
+        Assert.True(loop.IsMoving);
+    }
+
+    [Fact]
+    public void BackAndForthLoopTypesHalveTheTimeAndReturn()
+    {
+        MoveObject back = Mover(MoveObject.LOOP_TYPES.BackAndFourth);
+        Assert.InRange(After(back, 0.5f), 0.95f, 1f);
+        Assert.InRange(After(back, 0.7f), 0f, 0.05f);
+        Assert.False(back.IsMoving);
+
+        MoveObject loop = Mover(MoveObject.LOOP_TYPES.LoopBackAndFourth);
+        Assert.InRange(After(loop, 1.25f), 0.45f, 0.55f);
+        Assert.True(loop.IsMoving);
+
+        MoveObject half = Mover(MoveObject.LOOP_TYPES.PlayHalf);
+        Assert.InRange(After(half, 1f), 0.95f, 1f);
+        Assert.False(half.IsMoving);
+        half.PlayMove(MoveObject.PLAY_MOVE_DIRECTION.FromOffset);
+        Assert.InRange(After(half, 1f), 0f, 0.05f);
+    }
+
+    [Fact]
+    public void DelaysHoldTheStartPose()
+    {
+        MoveObject delayed = Mover(MoveObject.LOOP_TYPES.Once, m => m.StartDelay = 0.5f);
+        Assert.Equal(0f, After(delayed, 0.4f));
+        Assert.InRange(After(delayed, 0.5f), 0.3f, 0.7f);
+
+        MoveObject before = Mover(MoveObject.LOOP_TYPES.Once, m => { m.StartActive = false; m.LoopCycleBeforeOffsetDelay = 0.5f; });
+        before.PlayMove(MoveObject.PLAY_MOVE_DIRECTION.ToOffset);
+        Assert.Equal(0f, After(before, 0.4f));
+        Assert.InRange(After(before, 0.5f), 0.3f, 0.7f);
+    }
+
+    [Fact]
+    public void PlayingBackWithoutRestartReversesFromWhereItIs()
+    {
+        MoveObject half = Mover(MoveObject.LOOP_TYPES.PlayHalf, m => m.StartActive = false);
+        half.PlayMove(MoveObject.PLAY_MOVE_DIRECTION.ToOffset);
+        float reached = After(half, 0.3f);
+        half.PlayMove(MoveObject.PLAY_MOVE_DIRECTION.FromOffset, false);
+        Assert.InRange(After(half, 1f / 60), reached - 0.1f, reached);
+        Assert.InRange(After(half, 0.5f), 0f, 0.05f);
+    }
+
+    [Fact]
+    public void StartPoseAndOffsetComeFromTheFieldsAndEarlyPlayIsReported()
+    {
+        MoveObject move = null;
+        string log = Sim.Log(() => move = Mover(MoveObject.LOOP_TYPES.Once, m =>
+        {
+            m.UseCurrentPose = false;
+            m.AnimStartPose = new Vector3(0, 2, 0);
+            m.AnimType = MoveObject.ANIM_TYPES.Scale;
+            m.PlayMove();
+        }));
+        Assert.Contains("Trying to override m_currentPhase", log);
+        Assert.Equal(new Vector3(0, 2, 0), move.transform.localScale);
+        move.SetPosition(1);
+        Assert.Equal(new Vector3(0, 3, 0), move.transform.localScale);
+    }
+}
+
+public class EasingTests
+{
+    [Theory]
+    [InlineData(Easing.EASING_TYPE.Linear, 0.5f, 1f)]
+    [InlineData(Easing.EASING_TYPE.EaseIn, 0.5f, 0.5f)]
+    [InlineData(Easing.EASING_TYPE.EaseOut, 0.5f, 1.5f)]
+    [InlineData(Easing.EASING_TYPE.EaseInOut, 0.25f, 0.25f)]
+    [InlineData(Easing.EASING_TYPE.EaseInOut, 0.75f, 1.75f)]
+    public void CurvesShapeTheFractionAndKeepTheirEnds(Easing.EASING_TYPE type, float time, float expected)
+    {
+        Easing easing = new Easing();
+        Vector3 start = new Vector3(1, 0, 0), change = new Vector3(0, 2, 0);
+        Assert.Equal(expected, easing.GetEasing(type, time * 4, start, change, 4).y, 4);
+        Assert.Equal(start, easing.GetEasing(type, 0, start, change, 4));
+        Assert.Equal(start + change, easing.GetEasing(type, 4, start, change, 4));
+    }
+}
+
+public class InputControllerTests
+{
+    static InputController Trigger() { Engine.Reset(); return new InputController { AxisPointer = InputManager.Axis.LeftTrigger }; }
+
+    [Fact]
+    public void AxisHasADeadZoneAndCanBeInverted()
+    {
+        InputController input = Trigger();
+        Input.SetAxis("LeftTrigger", 0.1f);
+        Assert.Equal(0f, input.GetAxisInput());
+        Input.SetAxis("LeftTrigger", 0.5f);
+        Assert.Equal(0.5f, input.GetAxisInput());
+        Assert.True(input.GetDigitalAxis(0.4f));
+        Assert.False(input.GetDigitalAxis(-0.4f));
+        input.Invert = true;
+        Assert.Equal(-0.5f, input.GetAxisInput());
+    }
+
+    [Fact]
+    public void XboxOneTriggersAreSummedFromTheirRestingMinusOne()
+    {
+        InputController input = Trigger();
+        Input.SetAxis("LeftTrigger", -1);
+        Input.SetAxis("RightTrigger", -1);
+        Assert.Equal(0f, input.GetAxisInput(GameManager.CONTROLLER.XbOne));
+        Assert.Equal(-1f, input.GetAxisInput(GameManager.CONTROLLER.Desktop));
+        Input.SetAxis("LeftTrigger", 1);
+        Assert.Equal(1f, input.GetAxisInput(GameManager.CONTROLLER.XbOne));
+        Input.SetAxis("LeftTrigger", -1);
+        Input.SetAxis("RightTrigger", 1);
+        Assert.Equal(-1f, input.GetAxisInput(GameManager.CONTROLLER.PS4));
+    }
+
+    [Fact]
+    public void ButtonsOverrideASmallerAxis()
+    {
+        InputController input = Trigger();
+        input.ButtonPointerPositive = InputManager.Button.A;
+        input.ButtonPointerNegative = InputManager.Button.B;
+        Input.SetAxis("LeftTrigger", 0.3f);
+        Input.SetButton("B", true);
+        Assert.Equal(-1f, input.GetAxisInput());
+        Input.SetButton("A", true);
+        Assert.Equal(0.3f, input.GetAxisInput());
+    }
+
+    [Fact]
+    public void ComplexInputEasesThroughTheCurveAndRecentres()
+    {
+        InputController input = Trigger();
+        input.IsComplex = true;
+        input.InputGain = 0.5f;
+        input.MotionCurve = new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1));
+        Assert.Equal(0.5f, input.OverrideInput(1));
+        Assert.Equal(0.75f, input.OverrideInput(1));
+        Assert.Equal(0.75f * (1 - 0.125f), input.OverrideInput(0), 5);
+
+        input.SetCurrentInput(0);
+        input.IsBidirectional = false;
+        input.IsProportional = false;
+        Assert.Equal(0f, input.OverrideInput(-1));
+        Assert.Equal(0.5f, input.OverrideInput(1));
+    }
+}
+
+public class TrackRotationTests
+{
+    [Fact]
+    public void CrossingZeroCountsWholeTurns()
+    {
+        TrackRotation up = new TrackRotation();
+        up.SetRotation(300);
+        Assert.Equal(370f, up.UpdateRotation(10));
+        Assert.Equal(370f, up.UnclampedRotation);
+        TrackRotation down = new TrackRotation();
+        Assert.Equal(-10f, down.UpdateRotation(350));
+        down.SetRotation(725);
+        Assert.Equal(725f, down.UnclampedRotation);
+    }
+}

@@ -22,14 +22,16 @@ static class Sim
     }
 
     // What the scripts log while the commands run.
-    public static string Log(params string[] commands)
+    public static string Log(params string[] commands) { return Log(() => Run(commands)); }
+
+    public static string Log(Action act)
     {
         TextWriter console = Console.Out;
         StringWriter log = new StringWriter();
         Console.SetOut(log);
         try
         {
-            Run(commands);
+            act();
         }
         finally
         {
