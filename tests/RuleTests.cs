@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -225,5 +226,171 @@ public class TrackRotationTests
         Assert.Equal(-10f, down.UpdateRotation(350));
         down.SetRotation(725);
         Assert.Equal(725f, down.UnclampedRotation);
+    }
+}
+
+public class ScreenFaderTests
+{
+    [Fact]
+    public void FadesRunThroughTheirStatesAndAFadeOutInProgressIsKept()
+    {
+        Sim.Boot();
+        ScreenFader fader = GameManager.ScreenFader;
+        fader.fadeOut(-1);
+        Assert.Equal(ScreenFader.FADE_STATE.FadingOut, fader.CurrentFadeState);
+        Assert.True(fader.IsDrawing);
+        fader.fadeOut(0);
+        Sim.Run("wait 1.5");
+        Assert.Equal(ScreenFader.FADE_STATE.FadingOut, fader.CurrentFadeState);
+        Sim.Run("wait 0.6");
+        Assert.Equal(ScreenFader.FADE_STATE.FadedOut, fader.CurrentFadeState);
+
+        fader.fadeIn(0.5f);
+        Assert.Equal(ScreenFader.FADE_STATE.FadingIn, fader.CurrentFadeState);
+        Sim.Run("wait 0.6");
+        Assert.Equal(ScreenFader.FADE_STATE.FadedIn, fader.CurrentFadeState);
+        Assert.False(fader.IsDrawing);
+    }
+
+    [Fact]
+    public void WhileTheFadeIsDrawnOnlyRecentreIsRead()
+    {
+        GameManager gm = Sim.Boot();
+        GameManager.ScreenFader.SetFadedOut();
+        Sim.Run("press A", "key r", "key s", "key n", "wait 0.5");
+        Assert.Equal("Entrance", gm.WarpManager.GetWarpPoint(gm.WarpMover.GetCurrentWarpPointInt()).name);
+        Assert.Equal("Unit1", gm.LevelController.ActiveScene);
+        Sim.Run("hold X 3.1", "wait 1");
+        Assert.Equal(ScreenFader.FADE_STATE.FadedIn, GameManager.ScreenFader.CurrentFadeState);
+    }
+}
+
+public class GameManagerTests
+{
+    [Fact]
+    public void SpecialFunctionsNeedTheButtonHeldThreeSeconds()
+    {
+        Sim.Boot();
+        Sim.Run("look 180");
+        Assert.DoesNotContain("Swapping Level", Sim.Log("hold B 2.5"));
+        Assert.Single(System.Text.RegularExpressions.Regex.Matches(Sim.Log("hold B 3.2"), "Swapping Level\n"));
+    }
+
+    [Fact]
+    public void ThePrimaryButtonWaitsItsResetDelay()
+    {
+        GameManager gm = Sim.Boot();
+        Input.SetButton("A", true);
+        Host.Frames(1);
+        Assert.True(gm.PrimaryButton);
+        Input.SetButton("A", false);
+        Host.Frames(1);
+        Input.SetButton("A", true);
+        Host.Frames(1);
+        Assert.False(gm.PrimaryButton);
+        Input.SetButton("A", false);
+        Sim.Run("wait 0.3");
+        Input.SetButton("A", true);
+        Host.Frames(1);
+        Assert.True(gm.PrimaryButton);
+    }
+
+    [Fact]
+    public void CardboardReadsNoKeysOrHeldButtons()
+    {
+        GameManager gm = Sim.Boot("Google");
+        Assert.DoesNotContain("Swapping Level", Sim.Log("key s", "hold B 3.2", "wait 1"));
+        Assert.False(gm.PrimaryButton);
+    }
+}
+
+public class VRInterfaceTests
+{
+    [Fact]
+    public void DisablesAreCountedAndButtonsShareOneDelay()
+    {
+        VRInterface ui = Sim.Boot().VRInterface;
+        ui.SetInteraction(VRInterface.INTERACTION.Disable);
+        ui.SetInteraction(VRInterface.INTERACTION.Disable);
+        ui.SetInteraction(VRInterface.INTERACTION.Enable);
+        Assert.True(ui.Disabled);
+        ui.SetInteraction(VRInterface.INTERACTION.Enable);
+        Assert.False(ui.Disabled);
+        Assert.Contains("Use 'Set' Methods instead", Sim.Log(() => ui.SetInteraction(VRInterface.INTERACTION.Warp)));
+
+        Assert.Contains("Recenter VR = True", Sim.Log(() => ui.SetRecenterVR()));
+        Assert.Contains("Restart = False", Sim.Log(() => ui.SetRestart()));
+        Sim.Run("wait 1");
+        Assert.Contains("Restart = True", Sim.Log(() => ui.SetRestart()));
+    }
+}
+
+public class LevelTests
+{
+    [Fact]
+    public void ScenesNotInTheListArePurgedAndUnknownNamesReported()
+    {
+        Host.Start("PC");
+        Engine.RegisterScene("Stray", () => new GameObject("StrayThing"));
+        UnityEngine.SceneManagement.SceneManager.LoadScene("Stray", UnityEngine.SceneManagement.LoadSceneMode.Additive);
+        Assert.Contains("Unloading SceneManager Scene = Stray", Sim.Log("wait 1.5"));
+        Assert.False(UnityEngine.SceneManagement.SceneManager.GetSceneByName("Stray").IsValid());
+        Assert.Equal(3, UnityEngine.SceneManagement.SceneManager.sceneCount);
+
+        GameManager gm = GameManager.Instance();
+        Assert.Contains("Stray activity but scene is not in list", Sim.Log(() => gm.LevelLoader.SetSceneEnabled("Stray", true, true)));
+        gm.LevelLoader.IsActiveScene = new[] { false, false, false };
+        Assert.Equal("", gm.LevelLoader.GetInitalActiveScene());
+    }
+
+    [Fact]
+    public void SwapSkipsUnitsThatAreNotCycleable()
+    {
+        GameManager gm = Sim.Boot();
+        Scenes.Set(gm.LevelController, "m_IsCycleableLevel", new[] { true, false });
+        Assert.Contains("Swapping to Level Unit1", Sim.Log("key s", "wait 1.5"));
+        Assert.Equal("Unit1", gm.LevelController.ActiveScene);
+
+        Assert.Contains("Failed to Find Nowhere in Array.", Sim.Log(() => gm.LevelController.ActivateScene(true, "Nowhere")));
+        Sim.Run("wait 1.5");
+        gm.LevelController.ActivateScene(true, "Unit1");
+        Assert.False(gm.VRInterface.Disabled);
+    }
+}
+
+public class WarpManagerTests
+{
+    static string GazedAfter(string look)
+    {
+        Sim.Run(look, "wait 0.5");
+        return GameManager.Instance().WarpManager.GetCurrentWarpPoint()?.name;
+    }
+
+    [Fact]
+    public void GazeNeedsRangeAngleAndAClearLine()
+    {
+        Sim.Boot();
+        Assert.Null(GazedAfter("look 45"));
+        Assert.Equal("Living", GazedAfter("look 25"));
+        Assert.Null(GazedAfter("look 35"));
+        Assert.Null(GazedAfter("look -45"));
+        Sim.Obj("Wall").SetActive(false);
+        Assert.Equal("Bedroom", GazedAfter("look -45"));
+    }
+}
+
+public class UtilitiesTests
+{
+    [Fact]
+    public void EdgesOfFormattingRoundingAndArrays()
+    {
+        Assert.Equal("123", Utilities.IntToStringOfLenght(123, 2));
+        Assert.Equal("62:05", Utilities.GetTimeAsString(3725));
+        Assert.Equal(3f, Utilities.RoundToPlace(2.5f, 0));
+        Assert.Equal(-2f, Utilities.RoundToPlace(-2.5f, 0));
+        Assert.Equal(new[] { 1f, 9f, 2f, 3f }, Utilities.InsertIntoArray(new[] { 1f, 2f, 3f, 4f }, 9f, 1));
+        Assert.Equal(new[] { 1f, 2f }, Utilities.InsertIntoArray(new[] { 1f, 2f }, 9f, 2));
+        Assert.True(float.IsNaN(Utilities.AverageArray(new float[0])));
+        Assert.Equal(new[] { 0, -1, 2, -2, 3 }, new[] { 0, 1, -1, 2, -2 }.Select(Utilities.IndexRightLeftUp));
     }
 }
