@@ -394,3 +394,60 @@ public class UtilitiesTests
         Assert.Equal(new[] { 0, -1, 2, -2, 3 }, new[] { 0, 1, -1, 2, -2 }.Select(Utilities.IndexRightLeftUp));
     }
 }
+
+public class LookTests
+{
+    [Fact]
+    public void MouseLookIsClampedToHalfItsRange()
+    {
+        Sim.Boot();
+        Sim.Run("mouse 10 -10", "wait 2");
+        Assert.Equal(new Vector3(35, 35, 0), Sim.Obj("Head").transform.localEulerAngles);
+    }
+
+    [Fact]
+    public void ATouchMovingLessThanItsThresholdIsStillATap()
+    {
+        GameManager gm = Sim.Boot("Android");
+        Sim.Run("wait 0.5", "drag 900 950 0.2", "wait 1");
+        Assert.Equal(0f, Sim.Obj("Head").transform.localEulerAngles.y);
+        Assert.Equal(new Vector3(0, 0, 3), gm.CameraRoot.position);
+    }
+
+    [Fact]
+    public void IosRunsAsCardboard()
+    {
+        GameManager gm = Sim.Boot("iOS");
+        Assert.Equal(GameManager.PLATFORM.Google, gm.CurrentPlatform);
+        Assert.Same(Sim.Obj("Camera_Google").GetComponent<GvrViewer>(), GameManager.GvrViewer);
+    }
+}
+
+public class OnLoadTests
+{
+    [Fact]
+    public void DestroyWinsOverTheOtherFlagsAndInactiveHelpersStay()
+    {
+        Engine.Reset();
+        Engine.RegisterScene("Helpers", () =>
+        {
+            GameObject parent = new GameObject("Parent");
+            OnLoad both = new GameObject("Both").AddComponent<OnLoad>();
+            both.transform.SetParent(parent.transform, false);
+            both.DestroyOnLoad = both.UnparentOnLoad = true;
+            OnLoad kept = new GameObject("Kept").AddComponent<OnLoad>();
+            kept.transform.SetParent(parent.transform, false);
+            kept.DoNotDestroyOnLoad = true;
+            OnLoad idle = new GameObject("Idle").AddComponent<OnLoad>();
+            idle.IsActive = false;
+            idle.DestroyOnLoad = true;
+            new GameObject("Editor").AddComponent<DestroyOnLoad>().isActive = false;
+        });
+        UnityEngine.SceneManagement.SceneManager.LoadScene("Helpers", UnityEngine.SceneManagement.LoadSceneMode.Single);
+        Host.Frames(1);
+        Assert.Null(Host.Find("Both"));
+        Assert.Equal("DontDestroyOnLoad", UnityEngine.Object.FindObjectsOfType<OnLoad>().Single(o => o.name == "Kept").gameObject.scene.name);
+        Assert.NotNull(Host.Find("Idle"));
+        Assert.NotNull(Host.Find("Editor"));
+    }
+}
