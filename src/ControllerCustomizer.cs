@@ -103,7 +103,7 @@ public class ControllerCustomizer : ControllerCard {
 
     void OnDestroy(){
         m_reset = true;
-        _Activate();
+        _Customize();
         if(m_materialToAlter.name.Contains("(Instance)")){
             Destroy(m_materialToAlter);
         }

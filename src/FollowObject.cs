@@ -126,16 +126,14 @@ public class FollowObject : MonoBehaviour
 				Vector3.Scale(m_targetObject.position, Vector3.one - m_positionContstraint);
 		}
 		else {
-			Debug.LogError("Not Implemented Yet");
-
 			Vector3 realVector;
 
-			realVector.x = m_positionContstraint.x == 1.0f ? m_sourceObject.localPosition.x : m_targetObject.localPosition.x;
-			realVector.y = m_positionContstraint.y == 1.0f ? m_sourceObject.localPosition.y : m_targetObject.localPosition.y;
-			realVector.z = m_positionContstraint.z == 1.0f ? m_sourceObject.localPosition.z : m_targetObject.localPosition.z;
+			realVector.x = m_positionContstraint.x == 1.0f ? m_sourceObject.position.x : m_targetObject.position.x;
+			realVector.y = m_positionContstraint.y == 1.0f ? m_sourceObject.position.y : m_targetObject.position.y;
+			realVector.z = m_positionContstraint.z == 1.0f ? m_sourceObject.position.z : m_targetObject.position.z;
 
 			if(m_positionSmoothMethod == SMOOTH_METHOD.Lerp) {
-				m_targetObject.position = Vector3.Lerp(m_targetObject.position, realVector, m_angleLerpTime * Time.deltaTime);
+				m_targetObject.position = Vector3.Lerp(m_targetObject.position, realVector, Time.deltaTime / m_positionLerpTime);
 			}
 			else if(m_positionSmoothMethod == SMOOTH_METHOD.Smooth) {
 				m_targetObject.position = Vector3.SmoothDamp(m_targetObject.position, realVector, ref m_positionCurrentVelocity, m_positionSmoothTime, m_positionMaxSpeed);

@@ -236,6 +236,8 @@ public class LevelLoader : MonoBehaviour
         if ( LoadingMethod == LOAD_TYPE.Fresh && sceneToLoad == 0 )
         {
             SceneManager.LoadScene( ScenesToLoad[ sceneToLoad ], LoadSceneMode.Single );
+            yield return null;
+            CurrentLevelLoadingStatus[sceneToLoad] = LEVEL_LOADING_STATUS.Loaded;
         }
         else
         {

@@ -29,6 +29,9 @@ public class LookAtObject : MonoBehaviour {
     }
 
     void Update(){
+        if(!m_lookAtTarget){
+            return;
+        }
         Vector3 targetPos = m_lookAtTarget.position;
         if(m_yAxisOnly){
             targetPos.y = m_objectToOrient.position.y;

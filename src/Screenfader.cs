@@ -74,7 +74,7 @@ public class ScreenFader : MonoBehaviour {
     {
         if( null != fadeMaterial )
         {
-            Debug.Log("Should be destroying the " + name + " screen fader material here!");
+            Destroy( fadeMaterial );
         }
     }
 
@@ -86,6 +86,7 @@ public class ScreenFader : MonoBehaviour {
         SetFadedIn();
 
         fadeTime = ( fadeTime < 0) ? DefaultFadeTime : fadeTime;
+        StopAllCoroutines();
         StartCoroutine( FadeOut( fadeTime ));
     }
 
@@ -97,6 +98,7 @@ public class ScreenFader : MonoBehaviour {
         SetFadedOut();
 
         fadeTime = ( fadeTime < 0 ) ? DefaultFadeTime : fadeTime;
+        StopAllCoroutines();
         StartCoroutine( FadeIn( fadeTime ) );
     }
 

@@ -69,6 +69,7 @@ public class SlideSequencer : MonoBehaviour {
 
         if( isDone )
             return;
+        m_currentSlide = m_slidesToShow.Length;
         
 		GameManager.ScreenFader.SetFadedOut();
         m_gameManager.VrRecenter();

@@ -170,9 +170,10 @@ public class VRInterface : MonoBehaviour {
         } else
         {
             if( Disabled || m_isWarping )
-                return;
-
-            if( m_recenter )
+            {
+                // Blocked input is dropped: the flags are cleared below.
+            }
+            else if( m_recenter )
             {
                 m_gameManager.VrRecenter();
             }
@@ -198,10 +199,7 @@ public class VRInterface : MonoBehaviour {
             }
             else
             {
-                if ( m_isRotating )
-                    return;
-
-                if ( m_warp )
+                if ( m_warp && !m_isRotating )
                 {
                     _ActivateWarpPoint();
                 }

@@ -195,6 +195,13 @@ namespace UnityEngine
             c.Step();
             return c;
         }
+
+        public void StopAllCoroutines()
+        {
+            foreach (Coroutine c in Engine.s_coroutines)
+                if (c.owner == this)
+                    c.done = true;
+        }
     }
 
     public sealed class Coroutine

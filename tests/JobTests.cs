@@ -30,6 +30,15 @@ public class JobTests
         Assert.Equal(ScreenFader.FADE_STATE.FadedIn, GameManager.ScreenFader.CurrentFadeState);
         Assert.Equal("Entrance", Current);
         Assert.Equal(Vector3.zero, Gm.CameraRoot.position);
+
+        // No listed scene is loaded yet: the first replaces the boot scene, and loading still ends.
+        Host.Start("PC");
+        Gm.LevelLoader.ScenesToLoad = new[] { "Unit1", "Unit2" };
+        Gm.LevelLoader.IsActiveScene = new[] { true, false };
+        Gm.LevelLoader.SetToVisible = new[] { true, false };
+        Sim.Run("wait 2");
+        Assert.False(SceneManager.GetSceneByName("Main").IsValid());
+        Assert.False(Gm.LevelIsLoading);
     }
 
     [Fact]
@@ -70,9 +79,11 @@ public class JobTests
     public void WarpMovesToTheGazedPointAndUpdatesTheVisibleMeshes()
     {
         Sim.Boot();
+        Assert.Equal(2f, Sim.Obj("Welcome").transform.position.y, 2);
         Sim.Run("press A", "wait 1");
         Assert.Equal("Living", Current);
         Assert.Equal(new Vector3(0, 0, 3), Gm.CameraRoot.position);
+        Assert.Equal(1f, Sim.Obj("Welcome").transform.position.y, 2);
         Assert.True(Shown("Ceiling"));
 
         Sim.Run("look 90", "wait 0.5", "press A", "wait 1");
@@ -95,6 +106,11 @@ public class JobTests
         Assert.Equal(90f, Gm.CameraRoot.eulerAngles.y, 1);
         Sim.Run("press A", "wait 0.5");
         Assert.Equal("Entrance", Current);
+
+        // A path point that is not warpable is passed over, wherever it stands among the warp points.
+        Gm.WarpManager.WarpPointPath = new[] { "Entrance", "CabinetPoint", "Living" };
+        Sim.Run("press A", "wait 0.5");
+        Assert.Equal("Living", Current);
     }
 
     [Fact]
@@ -106,12 +122,15 @@ public class JobTests
         Sim.Run("wait 1");
         Assert.Equal(WarpMover.MOVEMENT_TYPE.Beginner, Sim.Field<WarpMover.MOVEMENT_TYPE>(Gm.WarpMover, "m_movementType"));
         Assert.Equal("Entrance", Current);
+        Assert.Equal(2f, Sim.Obj("Welcome").transform.position.y, 2);
         Assert.False(Shown("EntranceInactive"));
         Assert.Equal(ScreenFader.FADE_STATE.FadedIn, GameManager.ScreenFader.CurrentFadeState);
 
         Sim.Run("click VRInterface SetSwitchControls", "wait 1");
         Assert.Equal(WarpMover.MOVEMENT_TYPE.Intermediate, Sim.Field<WarpMover.MOVEMENT_TYPE>(Gm.WarpMover, "m_movementType"));
         Assert.True(Shown("EntranceInactive"));
+        Sim.Run("click WarpMover SetMovementType Intermediate", "wait 1");
+        Assert.Equal(WarpMover.MOVEMENT_TYPE.Intermediate, Sim.Field<WarpMover.MOVEMENT_TYPE>(Gm.WarpMover, "m_movementType"));
     }
 
     [Fact]
@@ -120,6 +139,7 @@ public class JobTests
         Sim.Boot();
         Sim.Run("press A", "wait 1", "key r", "wait 1");
         Assert.Equal("Entrance", Current);
+        Assert.Equal(2f, Sim.Obj("Welcome").transform.position.y, 2);
 
         Sim.Run("press A", "wait 1", "press A", "wait 1.5");
         Assert.Equal("Unit2", Gm.LevelController.ActiveScene);
@@ -184,6 +204,12 @@ public class JobTests
         Assert.Equal(colours[0], finish.color);
         Assert.Equal("Oak", finish.mainTexture.name);
         Assert.Equal("Kitchen", Current);
+
+        Sim.Run("press A", "wait 0.3");
+        Object.Destroy(Sim.Obj("Cabinet"));
+        Sim.Run("frames 1");
+        Assert.Equal(colours[0], finish.color);
+        Assert.Equal("Oak", finish.mainTexture.name);
     }
 
     [Fact]
@@ -193,7 +219,7 @@ public class JobTests
         Sim.Run("look 40", "key c", "frames 2");
         Assert.True(Gm.VRInterface.Disabled);
         Assert.Equal(ScreenFader.FADE_STATE.FadingOut, GameManager.ScreenFader.CurrentFadeState);
-        Sim.Run("wait 1");
+        Assert.DoesNotContain("Is home so warp to start", Sim.Log("click VRInterface SetRestart", "wait 1"));
         Assert.Equal(Quaternion.identity.eulerAngles, Gm.CameraTransform.localEulerAngles);
         Assert.False(Gm.VRInterface.Disabled);
         Assert.Equal(ScreenFader.FADE_STATE.FadedIn, GameManager.ScreenFader.CurrentFadeState);
@@ -271,6 +297,13 @@ public class JobTests
         GameManager.ScreenFader.fadeIn(0.5f);
         Sim.Run("wait 1");
         Assert.False(image.enabled);
+
+        GameManager.ScreenFader.fadeIn(1f);
+        Sim.Run("wait 0.2");
+        GameManager.ScreenFader.fadeOut(0.25f);
+        Sim.Run("wait 1.5");
+        Assert.Equal(ScreenFader.FADE_STATE.FadedOut, GameManager.ScreenFader.CurrentFadeState);
+        Assert.True(image.enabled);
     }
 
     [Fact]
@@ -298,6 +331,14 @@ public class JobTests
         Assert.InRange(Sim.Obj("Door").transform.localEulerAngles.y, 80f, 90.1f);
         Sim.Run("key r", "wait 1");
         Assert.InRange(Sim.Obj("Door").transform.localEulerAngles.y, 0f, 10f);
+
+        // Set to FromOffset, the door runs the other way.
+        MoveObjectInteraction door = Sim.Obj("Door").GetComponent<MoveObjectInteraction>();
+        Scenes.Set(door, "m_interactionResult", System.Enum.Parse(Scenes.Get(door, "m_interactionResult").GetType(), "FromOffset"));
+        Sim.Run("press A", "wait 1");
+        Assert.InRange(door.transform.localEulerAngles.y, 0f, 10f);
+        Sim.Run("key r", "wait 1");
+        Assert.InRange(door.transform.localEulerAngles.y, 80f, 90.1f);
     }
 
     [Fact]
@@ -308,6 +349,11 @@ public class JobTests
         Transform follower = Sim.Obj("Follower").transform;
         Assert.Equal(new Vector3(0, 1.6f, 3), follower.position);
         Assert.InRange(follower.localEulerAngles.y, 29f, 30.5f);
+
+        // Eased, it reaches the same place.
+        Scenes.Set(follower.GetComponent<FollowObject>(), "m_positionSmoothMethod", FollowObject.SMOOTH_METHOD.Lerp);
+        Sim.Run("key r", "wait 1", "look -30", "wait 0.5", "press A", "wait 3");
+        Assert.Equal(3f, follower.position.z, 1);
     }
 
     [Fact]

@@ -75,6 +75,7 @@ namespace Locomotion
 
                 if (null != startingWarpPoint)
                 {
+                    DeavtiveateCurrentWarpPoint();
                     m_currentWarpPointInt = m_warpManager.GetWarpPointInt(m_warpOnStartPointName);
                     _WarpPlayer(m_warpManager.GetWarpPointInt(startingWarpPoint), true);
                 }
@@ -105,14 +106,14 @@ namespace Locomotion
                 {
                     currentPathPoint = 0;
                 }
-                if (!m_gameManager.WarpManager.GetWarpPoint(currentPathPoint).IsWarpable)
+                if (!m_gameManager.WarpManager.GetWarpPoint(m_gameManager.WarpManager.WarpPointPath[currentPathPoint]).IsWarpable)
                 {
-                    Debug.Log(m_gameManager.WarpManager.GetWarpPoint(currentPathPoint).name + " is not warpable");
+                    Debug.Log(m_gameManager.WarpManager.WarpPointPath[currentPathPoint] + " is not warpable");
                     var hasWarpableFlag = false;
                     for (var i = 0; i < m_gameManager.WarpManager.WarpPointPath.Length; i++)
                     {
-                        Debug.Log(m_gameManager.WarpManager.GetWarpPoint(i).name);
-                        if (m_gameManager.WarpManager.GetWarpPoint(i).IsWarpable)
+                        Debug.Log(m_gameManager.WarpManager.WarpPointPath[i]);
+                        if (m_gameManager.WarpManager.GetWarpPoint(m_gameManager.WarpManager.WarpPointPath[i]).IsWarpable)
                         {
                             hasWarpableFlag = true;
                             break;
@@ -143,6 +144,10 @@ namespace Locomotion
 
         public void SetMovementType(MOVEMENT_TYPE movementType)
         {
+            if (movementType == GetMovementType())
+            {
+                return;
+            }
             Debug.Log("Swapping Movement Type", transform);
             StartCoroutine(_SwapMovementType());
         }
@@ -208,8 +213,12 @@ namespace Locomotion
             {
                 return;
             }
+            if (m_currentWarpPointInt >= 0 && m_currentWarpPointInt != warpPointInt)
+            {
+                m_lastWarpPoint = m_warpManager.GetWarpPoint(m_currentWarpPointInt);
+                m_lastWarpPoint.SetCurrent(false, m_warpManager.GetWarpPoint(warpPointInt), forceInstant);
+            }
             _WarpPlayer(warpPointInt, forceInstant);
-            m_lastWarpPoint = m_warpManager.GetWarpPoint(warpPointInt);
             m_currentWarpPointInt = warpPointInt;
         }
 
