@@ -55,7 +55,7 @@ public class LevelLoader : MonoBehaviour
         CurrentLevelLoadingStatus = new LEVEL_LOADING_STATUS[ScenesToLoad.Length];
         for (int i = 0; i < CurrentLevelLoadingStatus.Length; i++)
         {
-            CurrentLevelLoadingStatus[i] = LEVEL_LOADING_STATUS.Unloaded; ;
+            CurrentLevelLoadingStatus[i] = LEVEL_LOADING_STATUS.Unloaded;
         }
 
         if (initWaitTime > 0.0f)
@@ -95,7 +95,7 @@ public class LevelLoader : MonoBehaviour
         CurrentLevelLoadingStatus = new LEVEL_LOADING_STATUS[ScenesToLoad.Length];
         for (int i = 0; i < CurrentLevelLoadingStatus.Length; i++)
         {
-            CurrentLevelLoadingStatus[i] = LEVEL_LOADING_STATUS.Unloaded; ;
+            CurrentLevelLoadingStatus[i] = LEVEL_LOADING_STATUS.Unloaded;
         }
     }
 
@@ -181,7 +181,7 @@ public class LevelLoader : MonoBehaviour
 
     private void _LoadInit()
     {
-        int levelsNotLoadedCount = 0;
+        int levelsLoadedCount = 0;
 
         for (int i = 0; i < ScenesToLoad.Length; i++)
         {
@@ -206,11 +206,11 @@ public class LevelLoader : MonoBehaviour
             }
             else if (CurrentLevelLoadingStatus[i] == LEVEL_LOADING_STATUS.Loaded)
             {
-                levelsNotLoadedCount++;
+                levelsLoadedCount++;
             }
         }
 
-        if (levelsNotLoadedCount == ScenesToLoad.Length && m_gameManager.LevelIsLoading)
+        if (levelsLoadedCount == ScenesToLoad.Length && m_gameManager.LevelIsLoading)
         {
             StartCoroutine( _FinishLoadingAfterTime( finishWaitTime ) );
         }
