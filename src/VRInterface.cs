@@ -64,7 +64,7 @@ public class VRInterface : MonoBehaviour {
     }
     public bool m_disabled
     {
-        get { return m_disabledCount > 0 ? true : false; }
+        get { return m_disabledCount > 0; }
         set { m_disabledCount = value ? m_disabledCount + 1 : m_disabledCount - 1; }
     }
     [HideInInspector]

@@ -224,7 +224,7 @@ namespace Locomotion
 
         private void _CheckForWarp(MOVEMENT_TYPE movementType)
         {
-            var isForced = movementType == MOVEMENT_TYPE.Beginner ? true : false;
+            var isForced = movementType == MOVEMENT_TYPE.Beginner;
             int checkingWarpPointInt;
             if (isForced)
             {
