@@ -220,8 +220,7 @@ namespace Locomotion
                 if (warpPointDistance[i] <= m_maxWarpPointDistanceSqrd)
                 {
                     Vector3 vectorPointPlayer = m_warpPoints[warpPointNumber[i]].transform.position - m_gameManager.CameraTransform.position;
-                    Vector3 vectorPlayerFwrd = new Vector2(m_gameManager.CameraTransform.forward.x, m_gameManager.CameraTransform.forward.z);        // Camera Transfoorm Forward
-                    Vector2 vectorPlayerFwrd2 = new Vector2(vectorPlayerFwrd.x, vectorPlayerFwrd.y);
+                    Vector2 vectorPlayerFwrd2 = new Vector2(m_gameManager.CameraTransform.forward.x, m_gameManager.CameraTransform.forward.z);        // Camera Transform Forward
                     Vector2 vectorRigPointPlayer2 = new Vector2(vectorPointPlayer.x, vectorPointPlayer.z);                            // Distance Between Player and Warp Point
                     float angle = Vector2.Angle(vectorPlayerFwrd2, vectorRigPointPlayer2);
                     warpPointAngle[i] = angle;
