@@ -41,8 +41,7 @@ public class AnimateSprite : MonoBehaviour {
         if(m_lastFrameTime > m_animTime){
             m_lastFrameTime -= m_animTime;
         }
-        float currentTime = m_lastFrameTime;
-        currentTime = currentTime / m_animTime;
+        float currentTime = m_lastFrameTime / m_animTime;
         m_target.localEulerAngles = Vector3.Lerp(m_initalPose, m_initalPose + m_poseOffset, currentTime);
 	}
 }

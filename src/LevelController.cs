@@ -120,8 +120,7 @@ public class LevelController : MonoBehaviour
 		string currentWarpPointName = string.Empty;
 
 		if (!warpToStart && !m_warpOnUnitSwap) {
-			int currentWarpPointInt = 0;
-			currentWarpPointInt = m_gameManager.WarpMover.GetCurrentWarpPointInt();
+			int currentWarpPointInt = m_gameManager.WarpMover.GetCurrentWarpPointInt();
 			currentWarpPointName = m_gameManager.WarpManager.GetWarpPoint(currentWarpPointInt).name;
 		}
 		else
