@@ -143,14 +143,14 @@ namespace Locomotion
             }
         }
 
-        public void SetCurrent(bool isCurrent, WarpPoint WarpPoint, bool forceInstant)
+        public void SetCurrent(bool isCurrent, WarpPoint otherWarpPoint, bool forceInstant)
         {
             IsCurrent = isCurrent;
             if (isCurrent && m_warpMoveObjects.Length > 0)
             {
                 for (var i = 0; i < m_warpMoveObjects.Length; i++)
                 {
-                    m_warpMoveObjects[i].SetActive(WarpPoint, forceInstant);
+                    m_warpMoveObjects[i].SetActive(otherWarpPoint, forceInstant);
 
                 }
             }
@@ -158,7 +158,7 @@ namespace Locomotion
             {
                 for (var i = 0; i < m_warpMoveObjects.Length; i++)
                 {
-                    m_warpMoveObjects[i].SetInactive(WarpPoint, forceInstant);
+                    m_warpMoveObjects[i].SetInactive(otherWarpPoint, forceInstant);
                 }
             }
         }
