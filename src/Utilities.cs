@@ -95,20 +95,20 @@ public static class Utilities
 	}
 	
 
-	public static string IntToStringOfLenght(int intString, int desiredLenght)
+	public static string IntToStringOfLenght(int number, int desiredLenght)
 	{
-		string currentStringLenght = intString.ToString();
+		string paddedString = number.ToString();
 		
 		// Strings already at least desiredLenght long are not cut, so 123 stays "123".
 		for(int i = 0; i < desiredLenght; i++)
 		{
-			if(currentStringLenght.Length < desiredLenght)
+			if(paddedString.Length < desiredLenght)
 			{
-				currentStringLenght = "0" + currentStringLenght;
+				paddedString = "0" + paddedString;
 			}
 		}
 		
-		return currentStringLenght;
+		return paddedString;
 	}
 	
 	public static int GetFirstIntPlace(int number)
