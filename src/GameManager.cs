@@ -334,13 +334,13 @@ public class GameManager : MonoBehaviour
 		m_frameCount++;
 
 		m_deltaTime += (Time.deltaTime - m_deltaTime) * 0.1f;
-		float m = m_deltaTime * 1000.0f;
+		float milliseconds = m_deltaTime * 1000.0f;
 
 		m_lastFrames = Utilities.InsertIntoArray (m_lastFrames, 1.0f / m_deltaTime);
 		if (m_frameCount == m_showFPSEveryNthFrame) {
 			m_frameCount = 0;
 			float avg = Utilities.AverageArray (m_lastFrames);
-			Debug.Log ("FPS / Milliseconds = " + avg + " / " + m);
+			Debug.Log ("FPS / Milliseconds = " + avg + " / " + milliseconds);
 		}
 	}
 
