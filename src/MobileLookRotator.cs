@@ -99,12 +99,12 @@ public class MobileLookRotator : MonoBehaviour
             currentTouchXY.x = -touch.position.x / Screen.width;
         }
 
-        Vector2 mouseCurrentVSStartXY = new Vector2(m_touchStartXY.x - currentTouchXY.x, m_touchStartXY.y - currentTouchXY.y);
+        Vector2 touchCurrentVSStartXY = new Vector2(m_touchStartXY.x - currentTouchXY.x, m_touchStartXY.y - currentTouchXY.y);
         
 
-        if (Mathf.Abs(mouseCurrentVSStartXY.x) > m_touchThreshhold || hasRotated)
+        if (Mathf.Abs(touchCurrentVSStartXY.x) > m_touchThreshhold || hasRotated)
         {
-            m_targetRotationXYZ.y = m_startRotationY + m_degreesPerScreenWitdh * mouseCurrentVSStartXY.x;
+            m_targetRotationXYZ.y = m_startRotationY + m_degreesPerScreenWitdh * touchCurrentVSStartXY.x;
             m_hasRotated = true;
         }
     }
